@@ -1020,8 +1020,8 @@ public class mainMgr : functions
     public void gotonext()
     {
         soundController.instance.nsound.Stop();
-        // Story screens continue through the fourth fight.
-        if (ps.s_seencount <= 3)
+        // The two story fights (seen count 1 and 2) go on to the story; free fights go back to camp.
+        if (ps.s_seencount < 3)
         {
             gotoScene("adv");
         }
