@@ -21,10 +21,7 @@ namespace UnityEngine
 
         public static GameObject Instantiate(GameObject original)
         {
-            GameObject copy = Engine.Copy(original, null);
-            copy.name = original.name + "(Clone)";
-            Engine.AwakeTree(copy);
-            return copy;
+            return Instantiate(original, original.transform.position, original.transform.rotation);
         }
 
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
@@ -362,6 +359,7 @@ namespace UnityEngine
             routines.Clear();
             doomed.Clear();
             nextScene = null;
+            tapped = false;
             Time.timeScale = 1;
         }
 
@@ -414,6 +412,7 @@ namespace UnityEngine
             if (nextScene != null) Load(nextScene);
         }
 
+        // Asked for in a frame, the scene loads at its end; asked for between frames, at once.
         internal static void LoadScene(string name)
         {
             nextScene = name;
