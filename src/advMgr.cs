@@ -656,10 +656,10 @@ public class advMgr : functions
         {
             return;
         }
-        // This reset is overwritten by the next line, which also gives y = 0 when the value is 0.
         if (DoShakeY < 1)
         {
             cameraObj.transform.localPosition = new Vector3(0, 0, -1);
+            return;
         }
         // The camera moves back and forth, and the swing shrinks as it goes: 0.4 per unit, so 10
         // gives y = 4.0, 9 gives -3.6, and so on down to 0.

@@ -695,13 +695,12 @@ public class mainMgr : functions
         {
             return;
         }
-        // This walks the children, counting down a random index. An index of 0 or 1 both select
-        // the first child.
+        // This walks the children, counting down a random index: index 0 selects the first child.
         child = Random.Range(0, child);
         foreach (Transform i in enarea.transform)
         {
             child--;
-            if (child <= 0)
+            if (child < 0)
             {
                 srcur.transform.position = i.transform.position;
                 break;
@@ -1051,6 +1050,7 @@ public class mainMgr : functions
         if (DoShakeY < 1)
         {
             cameraObj.transform.localPosition = new Vector3(0f, 0f, -1f);
+            return;
         }
         // The offset flips sign each frame and its size shrinks with the counter. At 10 it is 4.0,
         // then -3.6.

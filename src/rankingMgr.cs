@@ -94,12 +94,14 @@ public class rankingMgr : functions
     {
         yield return www;
         createList(www);
+        www.Dispose();
     }
 
     IEnumerator WaitForRequest2(WWW www)
     {
         yield return www;
         createMydata(www);
+        www.Dispose();
     }
 
     void powerplus(long num) {

@@ -529,9 +529,10 @@ namespace UnityEngine.SceneManagement
 namespace UnityEngine.Networking
 {
     // A real HTTP GET (HttpClient, which follows the http_proxy setting).
-    public class WWW
+    public class WWW : IDisposable
     {
         readonly System.Threading.Tasks.Task request;
+        readonly System.Threading.CancellationTokenSource cancel = new System.Threading.CancellationTokenSource();
         public string text = "";
         public string error;
 
@@ -539,12 +540,15 @@ namespace UnityEngine.Networking
 
         public bool isDone { get { return request.IsCompleted; } }
 
+        // Ends a request that is still running.
+        public void Dispose() { cancel.Cancel(); }
+
         async System.Threading.Tasks.Task Get(string url)
         {
             try
             {
                 using (var client = new System.Net.Http.HttpClient())
-                using (var answer = await client.GetAsync(url))
+                using (var answer = await client.GetAsync(url, cancel.Token))
                 {
                     text = await answer.Content.ReadAsStringAsync();
                     if (!answer.IsSuccessStatusCode) error = (int)answer.StatusCode + " " + answer.ReasonPhrase;
