@@ -482,7 +482,7 @@ public class advMgr : functions
                     {
                         // The prefab's world position and scale are fixed values, not tied to
                         // character positions.
-                        GameObject effect = Instantiate(effectPrefab[0], new Vector3(20, 40, 100), Quaternion.identity) as GameObject;
+                        GameObject effect = Instantiate(effectPrefab[0], new Vector3(20, 40, 100), Quaternion.identity);
                         effect.transform.localScale = new Vector3(50, 50, 1);
                         playSe(1);
                         DoShakeY = 10;
@@ -490,7 +490,7 @@ public class advMgr : functions
                     }
                     if (setstring[rpointer].Substring(3, 1) == "4")
                     {
-                        GameObject effect = Instantiate(effectPrefab[0], new Vector3(28, 5, 100), Quaternion.identity) as GameObject;
+                        GameObject effect = Instantiate(effectPrefab[0], new Vector3(28, 5, 100), Quaternion.identity);
                         effect.transform.localScale = new Vector3(50, 50, 1);
                         playSe(1);
                         DoShakeY = 10;

@@ -89,7 +89,7 @@ public class mainMgr : functions
     // ゲーム開始時呼出
     void Start()
     {
-        playse = gameObject.AddComponent<AudioSource>() as AudioSource;
+        playse = gameObject.AddComponent<AudioSource>();
         /** サウンド */
         soundController.instance.setaudioVolume(0.5f);
         soundController.instance.setaudioClip(0, false);

@@ -56,7 +56,7 @@ public class rankingMgr : functions
         // no scroll. Example: i_myrank 50 gives 1 - 0.01044 * 49 = 0.488.
         if (count > 8 && flg3 == true) {
             if (i_myrank < 100) {
-                slistSR.verticalNormalizedPosition = 1 - 0.01044f * ((float)i_myrank - 1);
+                slistSR.verticalNormalizedPosition = 1 - 0.01044f * (i_myrank - 1);
             }
             flg3 = false;
         }
