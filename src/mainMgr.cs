@@ -130,7 +130,7 @@ public class mainMgr : functions
         // The id splits into two parts. id % 5 picks the variant and the sprite, and id / 5 picks
         // the base name and texture. Variant 0 reads as the plain prefix.
         starttext.text = (maohid % 5 == 0 ? "普通の" : galleryMgr.name2[maohid % 5]) + " " + galleryMgr.name1[maohid / 5] + "魔王\nがおそいかかってきた！";
-        starttext2.text = maohtext[Random.Range(0, 3)];
+        starttext2.text = maohtext[Random.Range(0, maohtext.Length)];
         maohimage.sprite = maohSprite[maohid % 5];
         eniconimage.sprite = maohSprite[maohid % 5];
         // Ids below 5 have a texture index of 0 and use no overlay texture. Only higher ids get
@@ -171,14 +171,14 @@ public class mainMgr : functions
             {
                 int cap1 = 0;
                 int cap2 = 0;
-                for (int n = 0; n < 5; n++)
+                for (int n = 0; n < minlevel.Length; n++)
                 {
                     if (minlevel[n] <= ps.s_enemyLv)
                     {
                         cap1++;
                     }
                 }
-                for (int n = 0; n < 18; n++)
+                for (int n = 0; n < hitolevel.Length; n++)
                 {
                     if (hitolevel[n] <= ps.s_enemyLv)
                     {
@@ -413,7 +413,7 @@ public class mainMgr : functions
             // chance reduced by p_pevil, then type 2 and type 1. The last entry is never rolled,
             // because n == 3 falls back to type 0.
             float[] ptlist = { 4 - ps.p_pevil / 25f, 6 - ps.p_pbad / 16f, 8 + ps.p_pgreat / 12.5f, 100 };
-            for (int n = 0; n < 4; n++)
+            for (int n = 0; n < ptlist.Length; n++)
             {
                 if (n == 3)
                 {
