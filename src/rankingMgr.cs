@@ -12,9 +12,9 @@ using UnityEngine.SceneManagement;
 /// </summary>
 public class rankingMgr : functions
 {
-    private bool flg1 = false;
-    private bool flg2 = false;
-    private bool flg3 = false;
+    private bool mydataflg = false;
+    private bool listflg = false;
+    private bool scrollflg = false;
     private int count = 0;
 
     public Text myrank;
@@ -43,22 +43,22 @@ public class rankingMgr : functions
     void Update()
     {
         // The list is requested only after the own rank arrives, because createList highlights the
-        // row matching i_myrank. flg2 limits this to one request.
-        if (flg1 == true && flg2 == false) {
+        // row matching i_myrank. listflg limits this to one request.
+        if (mydataflg == true && listflg == false) {
             GET(true, "http://ranking.example/hmaoh_data/ranking?" + UnityEngine.Random.Range(0, 10000));
-            flg2 = true;
-            flg3 = true;
+            listflg = true;
+            scrollflg = true;
         }
-        if (flg3 == true) {
+        if (scrollflg == true) {
             count++;
         }
         // Scrolls on the ninth frame after the list request. A rank of 999 means none, so there is
         // no scroll. Example: i_myrank 50 gives 1 - 0.01044 * 49 = 0.488.
-        if (count > 8 && flg3 == true) {
+        if (count > 8 && scrollflg == true) {
             if (i_myrank < 100) {
                 slistSR.verticalNormalizedPosition = 1 - 0.01044f * (i_myrank - 1);
             }
-            flg3 = false;
+            scrollflg = false;
         }
 
         //パワー回復（ユーザー経過時間）
@@ -84,20 +84,20 @@ public class rankingMgr : functions
     }
 
     //ユーザーランキング呼び出し
-    public void GET(bool b, string url){
+    public void GET(bool islist, string url){
         WWW www = new WWW(url);
-        if(b) StartCoroutine(WaitForRequest(www));
-        else StartCoroutine(WaitForRequest2(www));
+        if(islist) StartCoroutine(WaitForList(www));
+        else StartCoroutine(WaitForMydata(www));
     }
 
-    IEnumerator WaitForRequest(WWW www)
+    IEnumerator WaitForList(WWW www)
     {
         yield return www;
         createList(www);
         www.Dispose();
     }
 
-    IEnumerator WaitForRequest2(WWW www)
+    IEnumerator WaitForMydata(WWW www)
     {
         yield return www;
         createMydata(www);
@@ -122,7 +122,7 @@ public class rankingMgr : functions
             // Entries are '_'-separated and the last piece is never read: "a_b_" gives "a", "b",
             // "" and only the first two are checked.
             string[] words = results.text.Replace("\r", string.Empty).Replace("\n", string.Empty).Split('_');
-            bool bo = false;
+            bool found = false;
             for (int i = 0; i < words.Length - 1; i++)
             {
                 if (words[i] == ps.s_uuid)
@@ -132,11 +132,11 @@ public class rankingMgr : functions
                     // Stored 0-based so it equals the row index in createList; the label shows i +
                     // 1.
                     i_myrank = i;
-                    bo = true;
+                    found = true;
                     break;
                 }
             }
-            if (!bo) {
+            if (!found) {
                 myrank.text = "圏外";
                 mypoint.text = "【" + ps.s_score + "point】";
                 i_myrank = 999;
@@ -149,7 +149,7 @@ public class rankingMgr : functions
             i_myrank = 999;
         }
         // Set on failure too, so the list is still requested.
-        flg1 = true;
+        mydataflg = true;
     }
 
 
@@ -162,12 +162,12 @@ public class rankingMgr : functions
             for (int i = 0; i < words.Length - 1; i++)
             {
                 // Each entry is "name,points".
-                string[] name = words[i].Split(',');
+                string[] entry = words[i].Split(',');
                 GameObject slistinstance = Instantiate(slistPrefab);
                 slistinstance.transform.SetParent(slist.transform, false);
-                slistinstance.transform.Find("name").GetComponent<Text>().text = name[0];
+                slistinstance.transform.Find("name").GetComponent<Text>().text = entry[0];
                 slistinstance.transform.Find("rank").GetComponent<Text>().text = "" + (i+1);
-                slistinstance.transform.Find("point").GetComponent<Text>().text = name[1] + "point";
+                slistinstance.transform.Find("point").GetComponent<Text>().text = entry[1] + "point";
 
                 // rankingmedal needs four sprites: 0 to 2 for the top three, 3 for all others.
                 if(i < 3)
