@@ -690,19 +690,19 @@ public class mainMgr : functions
     // カーソル変更
     void setCursorForce()
     {
-        int child = enarea.transform.childCount;
-        if (child == 0)
+        int count = enarea.transform.childCount;
+        if (count == 0)
         {
             return;
         }
         // This walks the children, counting down a random index: index 0 selects the first child.
-        child = Random.Range(0, child);
-        foreach (Transform i in enarea.transform)
+        count = Random.Range(0, count);
+        foreach (Transform child in enarea.transform)
         {
-            child--;
-            if (child < 0)
+            count--;
+            if (count < 0)
             {
-                srcur.transform.position = i.transform.position;
+                srcur.transform.position = child.transform.position;
                 break;
             }
         }
@@ -781,7 +781,7 @@ public class mainMgr : functions
     // 追加イベントに当選したか調べる
     void setAddEvent()
     {
-        bool nm = false;
+        bool missed = false;
         // The chance grows as time runs out and with every miss. At 20 s left and goodflg 0 it is
         // 7 percent, and 12 - 15 = -3 at 60 s. A hit resets the counter to 5, not 0.
         if (Util.GetPar(12f - limittime / 4f + goodflg))
@@ -800,7 +800,7 @@ public class mainMgr : functions
         else
         {
             goodflg++;
-            nm = true;
+            missed = true;
         }
 
         // Curses grow at half the rate per miss.
@@ -820,11 +820,11 @@ public class mainMgr : functions
         else
         {
             badflg++;
-            nm = true;
+            missed = true;
         }
 
         // This fires when either roll missed.
-        if (nm && Util.GetPar(15))
+        if (missed && Util.GetPar(15))
         {
             // 予知魔法陣
             playSe(0);
