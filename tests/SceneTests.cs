@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The jobs of the game's scenes, played through the example's commands.
+// What the game's scenes do, played through the example's commands.
 public class SceneTests
 {
     readonly Play play = Play.Fresh();
